@@ -48,6 +48,7 @@ public class PageTests(Site site) : IClassFixture<Site>
             """{"name":"Connectors","expanded":true,"items":[{"name":"link1","segments":[{"type":"straight"}],"sourcePoint":{"x":0,"y":0},"targetPoint":{"x":40,"y":40},"lineWidth":1},{"name":"link2","segments":[{"type":"orthogonal"}],"sourcePoint":{"x":0,"y":0},"targetPoint":{"x":40,"y":40},"lineWidth":1}]}],"height":"100%","width":"100%"}""",
         ];
         foreach (var part in parts) Assert.Contains(part, palette);
+        Assert.Contains("""$("#DiagramContent").ejDiagram(""", site.FirstPage);
         Assert.Equal(4, Regex.Matches(palette, Regex.Escape($$""","fillColor":"white","borderWidth":2,"ports":{{Ports}},"labels":[{"text":""}]}""")).Count);
     }
 
