@@ -135,7 +135,7 @@ namespace WebApplication2
             node.BorderWidth = 2;
             node.Labels.Add(new Label
             {
-                Text = "",
+                Text = text,
             });
             return node;
         }

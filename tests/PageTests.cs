@@ -49,7 +49,8 @@ public class PageTests(Site site) : IClassFixture<Site>
         ];
         foreach (var part in parts) Assert.Contains(part, palette);
         Assert.Contains("""$("#DiagramContent").ejDiagram(""", site.FirstPage);
-        Assert.Equal(4, Regex.Matches(palette, Regex.Escape($$""","fillColor":"white","borderWidth":2,"ports":{{Ports}},"labels":[{"text":""}]}""")).Count);
+        foreach (var caption in new[] { "Process", @"Start/\\nEnd", @"Input/\\nOutput", "Decision" })
+            Assert.Contains($$""","fillColor":"white","borderWidth":2,"ports":{{Ports}},"labels":[{"text":"{{caption}}"}]}""", palette);
     }
 
     [Fact]
