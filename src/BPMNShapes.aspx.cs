@@ -61,23 +61,23 @@ namespace WebApplication2
             node = CreateNodes("Ellipse", "ellipse", null, null, "Start/\\nEnd");
             this.AddPort(node);
             symbolModel.AppendChild(node);
-            var points1 = new Syncfusion.JavaScript.DataVisualization.Models.Collections.Collection();
+            var points = new Syncfusion.JavaScript.DataVisualization.Models.Collections.Collection();
             // Top edge runs 25–99 and bottom edge 1–75, both 74 wide and offset by 24, so the
             // sides stay parallel.
-            points1.Add(new DiagramPoint(25, 1));
-            points1.Add(new DiagramPoint(99, 1));
-            points1.Add(new DiagramPoint(75, 99));
-            points1.Add(new DiagramPoint(1, 99));
-            node = CreateNodes("Parallelogram", "polygon", points1, null, "Input/\\nOutput");
+            points.Add(new DiagramPoint(25, 1));
+            points.Add(new DiagramPoint(99, 1));
+            points.Add(new DiagramPoint(75, 99));
+            points.Add(new DiagramPoint(1, 99));
+            node = CreateNodes("Parallelogram", "polygon", points, null, "Input/\\nOutput");
             this.AddPort(node);
             symbolModel.AppendChild(node);
-            points1 = new Syncfusion.JavaScript.DataVisualization.Models.Collections.Collection();
+            points = new Syncfusion.JavaScript.DataVisualization.Models.Collections.Collection();
             // Each point is the midpoint of one side of a 100 by 100 box, giving a diamond.
-            points1.Add(new DiagramPoint(50, 1));
-            points1.Add(new DiagramPoint(100, 50));
-            points1.Add(new DiagramPoint(50, 100));
-            points1.Add(new DiagramPoint(1, 50));
-            node = CreateNodes("Dimond", "polygon", points1, null, "Decision");
+            points.Add(new DiagramPoint(50, 1));
+            points.Add(new DiagramPoint(100, 50));
+            points.Add(new DiagramPoint(50, 100));
+            points.Add(new DiagramPoint(1, 50));
+            node = CreateNodes("Dimond", "polygon", points, null, "Decision");
             this.AddPort(node);
             symbolModel.AppendChild(node);
             symbolpalette.Palettes.Add(symbolModel);
@@ -154,7 +154,7 @@ namespace WebApplication2
         private void GenerateDiagramNodes()
         {
             // A 100 by 100 node centred at (200, 200) spans 150–250 on both axes.
-            BasicShape node1 = new BasicShape
+            BasicShape node = new BasicShape
             {
                 Name = "rect",
                 Width = 100,
@@ -163,11 +163,11 @@ namespace WebApplication2
                 OffsetY = 200,
 
             };
-            AddPort(node1);
+            AddPort(node);
             // Names the page's client-side drop handler, so it must match the script function
             // name.
             DiagramContent.OnClientDrop = "drop";
-            DiagramContent.Model.Nodes.Add(node1);
+            DiagramContent.Model.Nodes.Add(node);
         }        
     }
 }
