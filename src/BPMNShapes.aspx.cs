@@ -114,19 +114,19 @@ namespace WebApplication2
                 OffsetY = 30
             };
 
-            if ((type == "polygon"))
+            if (type == "polygon")
             {
                 node.Shape = Syncfusion.JavaScript.DataVisualization.DiagramEnums.BasicShapes.Polygon;
 
                 node.Points = points;
             }
-            else if ((type == "ellipse"))
+            else if (type == "ellipse")
             {
                 // Straight top and bottom joined by curved ends, drawn in a 120 by 50 box.
                 node.PathData = "M 120 24.9999 C 120 38.8072 109.642 50 96.8653 50 L 23.135 50 C 10.3578 50 0 38.8072 0 24.9999 L 0 24.9999 C 0 11.1928 10.3578 0 23.135 0 L 96.8653 0 C 109.642 0 120 11.1928 120 24.9999 Z";
                 node.Shape = Syncfusion.JavaScript.DataVisualization.DiagramEnums.BasicShapes.Path;
             }
-            else if ((type == "rectangle"))
+            else if (type == "rectangle")
             {
                 node.Shape = Syncfusion.JavaScript.DataVisualization.DiagramEnums.BasicShapes.Rectangle;
             }            
